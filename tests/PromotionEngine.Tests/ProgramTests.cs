@@ -27,17 +27,14 @@ namespace PromotionEngine.Tests
         }
 
         [Theory]
-        [InlineData(280, "A-3", "B-5", "C-1", "D-1")] // the C+D deal counted once beside the others
-        [InlineData(70, "C-3", "D-1")]                // an uneven pair
-        [InlineData(70, "C-2", "B-1")]                // C with no D is charged in full
-        [InlineData(310, "a-2", "A-5")]               // lines merged whatever their case, with a remainder
-        [InlineData(50, "E-4", "A-1")]                // an SKU outside A-D adds nothing
+        [InlineData(280, "A-3", "B-5", "C-1", "D-1", "*")] // the C+D deal counted once beside the others
+        [InlineData(70, "C-3", "D-1", "*")]                // an uneven pair
+        [InlineData(70, "C-2", "B-1", "*")]                // C with no D is charged in full
+        [InlineData(310, "a-2", "A-5", "*")]               // lines merged whatever their case, with a remainder
+        [InlineData(50, "E-4", "A-1", "*")]                // an SKU outside A-D adds nothing
         public void AppliesThePricingRules(int total, params string[] lines)
         {
-            var all = new string[lines.Length + 1];
-            lines.CopyTo(all, 0);
-            all[lines.Length] = "*";
-            Assert.Contains("Total Cart Value : " + total + Environment.NewLine, Run(all));
+            Assert.Contains("Total Cart Value : " + total + Environment.NewLine, Run(lines));
         }
 
         [Fact]

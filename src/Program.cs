@@ -67,8 +67,8 @@ namespace PromotionEngine
                 try
                 {
                     userInput = Console.ReadLine();
-                    // Entering "*" ends input and moves on to pricing.
-                    if (userInput.Equals("*",StringComparison.OrdinalIgnoreCase))
+                    // Entering "*", or the end of the input, ends input and moves on to pricing.
+                    if (userInput == null || userInput.Equals("*",StringComparison.OrdinalIgnoreCase))
                     {
                         break;
                     }

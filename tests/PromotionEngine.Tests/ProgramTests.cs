@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace PromotionEngine.Tests
@@ -10,7 +11,7 @@ namespace PromotionEngine.Tests
     {
         const string FormatError = "There was an error in input format. Please try again. <SKU-Unit> e.g. A-5";
 
-        // Runs the program's entry point on the given lines, which must end with "*".
+        // Runs the program's entry point on the given lines.
         static string Run(params string[] lines)
         {
             var output = new StringWriter();
@@ -24,6 +25,10 @@ namespace PromotionEngine.Tests
         public void PricesACartWithThePromotionsApplied()
         {
             Assert.Contains("Total Cart Value : 370" + Environment.NewLine, Run("A-5", "B-5", "C-1", "*"));
+            // Input that ends without "*" is priced too, not asked for again forever.
+            var run = Task.Run(() => Run("A-5", "B-5", "C-1"));
+            Assert.True(run.Wait(TimeSpan.FromSeconds(30)), "the program did not stop at the end of input");
+            Assert.Contains("Total Cart Value : 370" + Environment.NewLine, run.Result);
         }
 
         [Theory]

@@ -21,16 +21,16 @@ namespace PromotionEngine
                 switch (id.ToUpper())
                 {
                     case "A":
-                        Price = Convert.ToDecimal(50);
+                        Price = 50;
                         break;
                     case "B":
-                        Price = Convert.ToDecimal(30);
+                        Price = 30;
                         break;
                     case "C":
-                        Price = Convert.ToDecimal(20);
+                        Price = 20;
                         break;
                     case "D":
-                        Price = Convert.ToDecimal(15);
+                        Price = 15;
                         break;
                     default:
                         break;

@@ -212,7 +212,6 @@ namespace PromotionEngine
                                     // example, C=3 and D=1 gives one pair at 30. C keeps 2 at full
                                     // price and D keeps 0.
                                     promo.PromoWeight = (products.Find(x => x.SKU.ToUpper() == "C")).Quantity <= (products.Find(x => x.SKU.ToUpper() == "D")).Quantity ? (products.Find(x => x.SKU.ToUpper() == "C")).Quantity : (products.Find(x => x.SKU.ToUpper() == "D")).Quantity;
-                                    int nonPromoQnty = (products.Find(x => x.SKU.ToUpper() == "C")).Quantity > (products.Find(x => x.SKU.ToUpper() == "D")).Quantity ? (products.Find(x => x.SKU.ToUpper() == "C")).Quantity : (products.Find(x => x.SKU.ToUpper() == "D")).Quantity;
                                     // This runs once for C and once for D, so each product's
                                     // leftover is its own quantity minus the shared pair count.
                                     prod.NonPromoQuantity = prod.Quantity - promo.PromoWeight ;

@@ -248,8 +248,7 @@ namespace PromotionEngine
             }
             // Distinct compares Promotion references. The pair deal, added once for C and once for
             // D, is therefore counted once.
-            List<Promotion> distinctList = (from p in applicablePromotions select p).Distinct().ToList();
-            return distinctList;
+            return applicablePromotions.Distinct().ToList();
         }
         /// <summary>
         /// Loads Active Promotions
